@@ -176,8 +176,7 @@ public class HttpClientService : IHttpClientService {
 
         if (!response.IsSuccessStatusCode)
         {
-            TryGetError(content);
-            return new HttpResponseContext<T>() { StatusCode = response.StatusCode, Value = default };
+            return new HttpResponseContext<T>() { StatusCode = response.StatusCode, Value = default, FailureResult = TryGetError(content) };
         }
 
         return new HttpResponseContext<T>() { StatusCode = response.StatusCode, Value = JsonConvert.DeserializeObject<T>(content, this._jsonSerializerSettings) };
@@ -193,7 +192,7 @@ public class HttpClientService : IHttpClientService {
         var error = new ServiceResult<bool>();
         try
         {
-            error = JsonConvert.DeserializeObject<ServiceResult<bool>>(content);
+            error = JsonConvert.DeserializeObject<ServiceResult<bool>>(content) ?? error;
         }
         catch { }
         return error;

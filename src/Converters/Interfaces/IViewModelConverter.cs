@@ -1,0 +1,8 @@
+namespace LANBERO.UI.Templates.Converters.Interfaces;
+
+using Newtonsoft.Json;
+
+public interface IViewModelConverter
+{
+    JsonConverter[] GetConverters();
+}
