@@ -24,11 +24,11 @@ public abstract class ManagePageModelComponentService<TKey, TView> : ListPageMod
     /// <returns></returns>
     public abstract Task<ServiceResult<bool>> PostPageModel(TView model);
     /// <summary>
-    /// A key equal to its type default is sent to PatchAsync; any other key goes to AddNewAsync.
+    /// A key equal to its type default is sent to AddNewAsync; any other key goes to PatchAsync.
     /// </summary>
     public virtual async Task<ServiceResult<bool>> PostPageModel(TView model, TKey key)
     {
-        if (key.Equals(default))
+        if (key != null && !key.Equals(default(TKey)))
             return await PatchAsync(model);
 
         return await AddNewAsync(model);
