@@ -3,6 +3,7 @@ using LANBERO.UI.Templates.PageModels;
 using LANBERO.UI.Templates.PageModels.ViewModels;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
+using Microsoft.Extensions.Logging.Abstractions;
 using ServiceUtility.Models;
 
 namespace LANBERO.UI.Templates.Tests;
@@ -99,5 +100,19 @@ public class PageModelTests
         await Assert.ThrowsAsync<InvalidOperationException>(() => new ParallelPage().Run(Task.FromException(new InvalidOperationException()), slow));
 
         Assert.True(slow.IsCompleted);
+    }
+
+    [Fact]
+    public void ErrorPagesShowTheRequestId()
+    {
+        var notFound = new Error404Model(NullLogger<Error404Model>.Instance).OnRoute("/Error404");
+        var failed = new Error500Model(NullLogger<Error500Model>.Instance).OnRoute("/Error500");
+        notFound.HttpContext.TraceIdentifier = failed.HttpContext.TraceIdentifier = "trace-1";
+
+        notFound.OnGet();
+        failed.OnGet();
+
+        Assert.Equal(("trace-1", true), (notFound.RequestId, notFound.ShowRequestId));
+        Assert.Equal(("trace-1", true), (failed.RequestId, failed.ShowRequestId));
     }
 }
