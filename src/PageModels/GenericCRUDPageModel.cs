@@ -89,6 +89,9 @@ namespace LANBERO.UI.Templates.PageModels
                 .SetUrl($"{endpoint}/{Id}")
                 .SetModel(model)
                 .SetClientKey(apiHttpKey));
+            // When no result comes back, the failure's errors are returned, as in AddNewAsync.
+            if (result.ContextResult == null)
+                return new ServiceResult<TKey>().AddError(result.FailureResult.Errors.ToArray());
             // The backend returns a bool in Data, and that value is copied into Succeeded so a
             // false reply counts as a failure.
             result.ContextResult.Succeeded = result.ContextResult.Data;

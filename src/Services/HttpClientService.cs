@@ -2,6 +2,7 @@ namespace LANBERO.UI.Templates.Services;
 
 using ServiceUtility.Models;
 using LANBERO.UI.Templates.Contexts;
+using System.Collections.Concurrent;
 using System.Net.Http;
 using System.Text;
 using LANBERO.UI.Templates.Services.Interfaces;
@@ -19,7 +20,7 @@ public class HttpClientService : IHttpClientService {
     /// Static, so one client per key is shared by every instance of this service for the life of
     /// the process.
     /// </summary>
-    private static Dictionary<string, HttpClient> _repositoriesAsync;
+    private static ConcurrentDictionary<string, HttpClient> _repositoriesAsync;
     #endregion
 
     #region Fields
@@ -79,7 +80,7 @@ public class HttpClientService : IHttpClientService {
     public HttpClient GetHttpClient(string? key = null)
     {
         if (_repositoriesAsync == null)
-            _repositoriesAsync = new Dictionary<string, HttpClient>();
+            Interlocked.CompareExchange(ref _repositoriesAsync, new ConcurrentDictionary<string, HttpClient>(), null);
         if (string.IsNullOrWhiteSpace(key))
         {
             key = "SimpleClient";
@@ -123,8 +124,7 @@ public class HttpClientService : IHttpClientService {
             ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
             Converters = httpClientServiceConverters.GetConverters()
         };
-        // In this branch the status code is never checked, so an error body is parsed as T.
-        if (loadPrivateFields)
+        if (loadPrivateFields && response.IsSuccessStatusCode)
         {
             using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
             using (var jsonReader = new JsonTextReader(reader))
@@ -160,7 +160,7 @@ public class HttpClientService : IHttpClientService {
             ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
             Converters = httpClientServiceConverters.GetConverters()
         };
-        if (loadPrivateFields)
+        if (loadPrivateFields && response.IsSuccessStatusCode)
         {
             using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
             using (var jsonReader = new JsonTextReader(reader))

@@ -16,6 +16,9 @@ public class Item
 
 public class Unmarked { }
 
+[APIEndpoint(EndPoint = "items", APIKey = "items-index-update")]
+public class IndexItem : Item { }
+
 public class CrudPageTests
 {
     private static CrudBasePageModel<int, Item> EditPage(FakeBackend backend, string clientKey, int id = 0) =>
@@ -90,7 +93,9 @@ public class CrudPageTests
     public async Task UpdatePatchesByIdAndTheReturnedBoolDecides()
     {
         var answers = new Queue<string>(new[] { """{"Succeeded":true,"Data":false}""", """{"Succeeded":true,"Data":true}""" });
-        var backend = new FakeBackend(_ => FakeBackend.Answer(HttpStatusCode.OK, answers.Dequeue()));
+        var backend = new FakeBackend(_ => answers.TryDequeue(out var body)
+            ? FakeBackend.Answer(HttpStatusCode.OK, body)
+            : FakeBackend.Answer(HttpStatusCode.BadRequest, """{"Errors":[{"Code":"UI-ERROR","Description":"Name is required"}]}"""));
 
         var refused = EditPage(backend, "items-update", 3);
         Assert.IsType<PageResult>(await refused.OnPost());
@@ -101,5 +106,12 @@ public class CrudPageTests
         var updated = EditPage(backend, "items-update", 3);
         Assert.IsType<RedirectToPageResult>(await updated.OnPost());
         Assert.Equal("Request completed", updated.TempData["SuccessMessage"]);
+
+        var failed = EditPage(backend, "items-update", 3);
+        var failedOnIndex = new GenericCRUDPageModel<IndexItem, int>(backend.Service()) { Id = 3, ViewModel = new IndexItem() }.OnRoute("/Items/Index");
+        Assert.IsType<PageResult>(await failed.OnPost());
+        Assert.IsType<PageResult>(await failedOnIndex.OnPost());
+        Assert.Equal("Name is required", failed.TempData["ErrorMessage"]);
+        Assert.Equal("Name is required", failedOnIndex.TempData["ErrorMessage"]);
     }
 }

@@ -1,6 +1,7 @@
 using System.Net;
 using LANBERO.UI.Templates.Contexts;
 using LANBERO.UI.Templates.Services;
+using ServiceUtility.Models;
 
 namespace LANBERO.UI.Templates.Tests;
 
@@ -49,6 +50,20 @@ public class HttpClientServiceTests
         Assert.Equal("a=b", backend.Sent[1].Body);
         Assert.Equal("SimpleClient", backend.ClientNames.Single());
         Assert.Equal((HttpStatusCode.BadRequest, 0), (failed.StatusCode, failed.Value));
+        Assert.Equal("bad", failed.FailureResult!.Errors.Single().Description);
+    }
+
+    [Fact]
+    public async Task AFailedStatusIsAFailureAlsoWhenTheBodyCarriesReferenceIds()
+    {
+        const string body = """{"$id":"1","Errors":[{"Code":"UI-ERROR","Description":"bad"}]}""";
+        var service = new FakeBackend(HttpStatusCode.BadRequest, body).Service();
+
+        var failure = await Assert.ThrowsAsync<Exception>(() => service.GetAsync<ServiceResult<bool>>("n", "reference-ids"));
+        var failed = await service.PatchAsync<ServiceResult<bool>>(HttpRequestContext.Builder.SetUrl("n").SetClientKey("reference-ids"));
+
+        Assert.Equal(body, failure.Message);
+        Assert.Null(failed.Value);
         Assert.Equal("bad", failed.FailureResult!.Errors.Single().Description);
     }
 }
