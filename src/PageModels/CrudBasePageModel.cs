@@ -18,7 +18,7 @@ namespace LANBERO.UI.Templates.PageModels
     /// derived page. Paths follow one pattern: the bare endpoint for list and create, and
     /// endpoint/{key} for read and update.
     /// </summary>
-    public class CrudBasePageModel<Tkey, TModel> : ModelViewPageModel<Tkey, TModel> where TModel : new()
+    public class CrudBasePageModel<TKey, TModel> : ModelViewPageModel<TKey, TModel> where TModel : new()
     {
         protected readonly IHttpClientService httpClientService;
         protected readonly string endpoint;
@@ -56,7 +56,7 @@ namespace LANBERO.UI.Templates.PageModels
             return result.ContextResult ?? new ServiceResult<IPaginate<TModel>>();
         }
 
-        public async override Task<ServiceResult<TModel>> GetPageModel(Tkey key)
+        public async override Task<ServiceResult<TModel>> GetPageModel(TKey key)
         {
             var result = await this.httpClientService.GetAsync<ServiceResult<TModel>>(HttpRequestContext.Builder
                 .SetUrl($"{endpoint}/{key}")
@@ -65,19 +65,19 @@ namespace LANBERO.UI.Templates.PageModels
             return result.ContextResult ?? new ServiceResult<TModel>();
         }
 
-        protected async override Task<ServiceResult<Tkey>> AddNewAsync(TModel model)
+        protected async override Task<ServiceResult<TKey>> AddNewAsync(TModel model)
         {
-            var result = await this.httpClientService.PostAsync<ServiceResult<Tkey>>(HttpRequestContext.Builder
+            var result = await this.httpClientService.PostAsync<ServiceResult<TKey>>(HttpRequestContext.Builder
                 .SetUrl($"{endpoint}")
                 .SetModel(model)
                 .SetClientKey(apiHttpKey));
 
             // When no result comes back, the failure's errors are copied into a new result so the
             // page can show them.
-            return result.ContextResult ?? new ServiceResult<Tkey>().AddError(result.FailureResult.Errors.ToArray());
+            return result.ContextResult ?? new ServiceResult<TKey>().AddError(result.FailureResult.Errors.ToArray());
         }
 
-        protected async override Task<ServiceResult<Tkey>> PatchAsync(TModel model)
+        protected async override Task<ServiceResult<TKey>> PatchAsync(TModel model)
         {
             var result = await this.httpClientService.PatchAsync<ServiceResult<bool>>(HttpRequestContext.Builder
                 .SetUrl($"{endpoint}/{Id}")
@@ -85,7 +85,7 @@ namespace LANBERO.UI.Templates.PageModels
                 .SetClientKey(apiHttpKey));
             // When no result comes back, the failure's errors are returned, as in AddNewAsync.
             if (result.ContextResult == null)
-                return new ServiceResult<Tkey>().AddError(result.FailureResult.Errors.ToArray());
+                return new ServiceResult<TKey>().AddError(result.FailureResult.Errors.ToArray());
             // The backend returns a bool in Data, and that value is copied into Succeeded so a
             // false reply counts as a failure.
             result.ContextResult.Succeeded = result.ContextResult.Data;

@@ -20,7 +20,7 @@ public class HttpClientService : IHttpClientService {
     /// Static, so one client per key is shared by every instance of this service for the life of
     /// the process.
     /// </summary>
-    private static ConcurrentDictionary<string, HttpClient> _repositoriesAsync;
+    private static ConcurrentDictionary<string, HttpClient> _httpClients;
     #endregion
 
     #region Fields
@@ -79,16 +79,16 @@ public class HttpClientService : IHttpClientService {
     /// </summary>
     public HttpClient GetHttpClient(string? key = null)
     {
-        if (_repositoriesAsync == null)
-            Interlocked.CompareExchange(ref _repositoriesAsync, new ConcurrentDictionary<string, HttpClient>(), null);
+        if (_httpClients == null)
+            Interlocked.CompareExchange(ref _httpClients, new ConcurrentDictionary<string, HttpClient>(), null);
         if (string.IsNullOrWhiteSpace(key))
         {
             key = "SimpleClient";
         }
         // The client is created once per key and reused on every later call with that key.
-        if (!_repositoriesAsync.ContainsKey(key))
-            _repositoriesAsync[key] = CreateClient(key ?? "");
-        return _repositoriesAsync[key];
+        if (!_httpClients.ContainsKey(key))
+            _httpClients[key] = CreateClient(key ?? "");
+        return _httpClients[key];
     }
 
     /// <summary>
@@ -100,9 +100,9 @@ public class HttpClientService : IHttpClientService {
         {
             return content;
         }
-        if (model is FormUrlEncodedContent uRLcontent)
+        if (model is FormUrlEncodedContent urlEncodedContent)
         {
-            return uRLcontent;
+            return urlEncodedContent;
         }
 
         return new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
