@@ -117,7 +117,7 @@ public class HttpClientService : IHttpClientService {
         var content = await response.Content.ReadAsStringAsync();
         // A body holding "$id" is treated as carrying private fields even when the caller did not
         // ask for it.
-        loadPrivateFields = loadPrivateFields == true || content.Contains("\"$id\"");
+        loadPrivateFields = loadPrivateFields || content.Contains("\"$id\"");
         var setting = new JsonSerializerSettings
         {
             ContractResolver = new JsonPrivateResolver(),
@@ -136,11 +136,8 @@ public class HttpClientService : IHttpClientService {
         }
         if (!response.IsSuccessStatusCode)
         {
-            if (!response.IsSuccessStatusCode)
-            {
-                TryGetError(content);
-                throw new Exception(content);
-            }
+            TryGetError(content);
+            throw new Exception(content);
         }
 
         return JsonConvert.DeserializeObject<T>(content, this._jsonSerializerSettings);
@@ -153,7 +150,7 @@ public class HttpClientService : IHttpClientService {
     public async Task<HttpResponseContext<T>> HandleContextResponse<T>(HttpResponseMessage response, bool loadPrivateFields = false)
     {
         var content = await response.Content.ReadAsStringAsync();
-        loadPrivateFields = loadPrivateFields == true || content.Contains("\"$id\"");
+        loadPrivateFields = loadPrivateFields || content.Contains("\"$id\"");
         var setting = new JsonSerializerSettings
         {
             ContractResolver = new JsonPrivateResolver(),
