@@ -12,7 +12,7 @@ public abstract class ManagePageModelComponentService<TKey, TView> : ListPageMod
     /// <summary>
     /// Method used to populate both GetModel() methods with TView
     /// </summary>
-    /// <param name="Key">Determines model is Add or Edit</param>
+    /// <param name="key">Determines model is Add or Edit</param>
     /// <returns></returns>
     public abstract Task<ServiceResult<TView>> GetPageModel(TKey key);
 
