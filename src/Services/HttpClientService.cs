@@ -20,7 +20,7 @@ public class HttpClientService : IHttpClientService {
     /// Static, so one client per key is shared by every instance of this service for the life of
     /// the process.
     /// </summary>
-    private static ConcurrentDictionary<string, HttpClient> _httpClients;
+    private static readonly ConcurrentDictionary<string, HttpClient> _httpClients = new();
     #endregion
 
     #region Fields
@@ -79,16 +79,12 @@ public class HttpClientService : IHttpClientService {
     /// </summary>
     public HttpClient GetHttpClient(string? key = null)
     {
-        if (_httpClients == null)
-            Interlocked.CompareExchange(ref _httpClients, new ConcurrentDictionary<string, HttpClient>(), null);
         if (string.IsNullOrWhiteSpace(key))
         {
             key = "SimpleClient";
         }
         // The client is created once per key and reused on every later call with that key.
-        if (!_httpClients.ContainsKey(key))
-            _httpClients[key] = CreateClient(key ?? "");
-        return _httpClients[key];
+        return _httpClients.GetOrAdd(key, CreateClient);
     }
 
     /// <summary>
